@@ -1,0 +1,238 @@
+using System;
+using System.Text;
+using System.Collections.Generic;
+using System.Collections;
+using System.IO;
+using System.Windows.Forms;
+using System.DirectoryServices;
+using System.Runtime.InteropServices;
+using SystemLibrary;
+
+namespace ADLibrary
+{
+    public class ADImportManager
+    {
+        public class ImportData
+        {
+            public ArrayList m_ADObjects = new ArrayList();
+            public ArrayList m_keysArray = new ArrayList();
+            public ImportData()
+            {
+            }
+
+        };
+
+        static Logger m_logger = new Logger("ActiveDirectoryImport");
+        HighPerformanceTimer m_timer = new HighPerformanceTimer();
+
+        public static ImportData ParseADObjects(string filePath)
+        {
+            int CurrentPropertyIndex = 0;
+            string LineToParse = "";
+            ImportData ParseResult = null;
+
+            try
+            {
+                Encoding windows1251Encoing = Encoding.GetEncoding("windows-1251");
+                StreamReader streamReader = new StreamReader(filePath, windows1251Encoing);
+
+                if (streamReader == null)
+                    throw new Exception("Could not open the file \"" + filePath + "\" for parsing.");
+                
+                ParseResult = new ImportData();
+
+                LineToParse = streamReader.ReadLine();
+
+                char delim = ';';
+                if (!FillADObjectPropertyNames(LineToParse, ref ParseResult.m_keysArray, ref delim))
+                    throw new Exception("Could not parse the AD object properties names.");
+
+                // Rows are only accepted when the header has at least one naming column. The keys
+                // are already lower-case at this point.
+                if (ParseResult.m_keysArray.IndexOf("cn") == -1 &&
+                    ParseResult.m_keysArray.IndexOf("name") == -1 &&
+                    ParseResult.m_keysArray.IndexOf("samaccountname") == -1)
+                {
+                    throw new Exception("The source file doesn't contain the Active Directory objects!!!");
+                }
+
+                //In the following while cycle we assume that all the object are on followed lines
+                Hashtable hl = null;
+                string[] propertyValues = null;
+                // The delimiter detected from the header is reused for every data row.
+                char[] trimChars = { delim };
+
+                while ((LineToParse = streamReader.ReadLine()) != null)
+                {
+                    // Only lines containing a quote go through the slower quote-aware split.
+                    if (LineToParse.Contains("\""))
+                    {
+                        propertyValues = SplitCSVString(LineToParse, delim);
+                    }
+                    else
+                    {
+                        propertyValues = LineToParse.Split(trimChars);
+                    }
+                    if (propertyValues == null)
+                    {
+                        m_logger.WriteToLog(LogLevel.WARNING, "Import error. Some errors occur while splitting the line \"" + LineToParse + "\"");
+                        continue;
+                    }
+                    hl = new Hashtable();
+
+                    // Keys map to values by column position. With duplicate keys, the later column
+                    // overwrites the earlier one in the Hashtable.
+                    for (CurrentPropertyIndex = 0; CurrentPropertyIndex < ParseResult.m_keysArray.Count; CurrentPropertyIndex++)
+                    {
+                        // Short rows are padded with empty strings, so every record has every
+                        // header key. Extra trailing values beyond the header count are dropped.
+                        if (CurrentPropertyIndex < propertyValues.Length)
+                        {
+                            hl[ParseResult.m_keysArray[CurrentPropertyIndex]] = propertyValues[CurrentPropertyIndex];
+                        }
+                        else
+                        {
+                            hl[ParseResult.m_keysArray[CurrentPropertyIndex]] = "";
+                        }
+                    }
+                    //add values to the array 
+                    ParseResult.m_ADObjects.Add(hl);
+                }
+            }
+
+            catch (Exception e)
+            {
+                m_logger.WriteToLog(LogLevel.ERROR, "Some error occurs during parsing AD objects!!! ", e);
+                // The error is logged and then rethrown. Callers receive the exception rather than
+                // a partial result.
+                throw e;
+            }
+
+            return ParseResult;
+        }
+
+        static private string[] SplitCSVString(string csvString, char delimiter)
+        {
+            // Doubled quotes ("") are swapped for a placeholder first, so the quote-toggle scan
+            // below sees only field-enclosing quotes. The placeholder is turned back into a single
+            // quote after splitting.
+            csvString = csvString.Replace(@"""""", "ElmeNex_QUOTER");
+            bool accessDelimiter = false;
+            //replace quoted delimiters with a placeholder
+            for (int i = 0; i < csvString.Length; i++)
+            {
+                if (csvString[i] == delimiter)
+                {
+                    if (accessDelimiter)
+                    {
+                        // The delimiter inside quotes is replaced in place so Split keeps the
+                        // quoted field whole. Example: a;"b;c";d gives three values, with "b;c"
+                        // still carrying its quote characters.
+                        csvString = csvString.Remove(i, 1);
+                        csvString = csvString.Insert(i, "ElmeNex_DELIMITER");
+                    }
+                }
+
+                // The quote check reads the current index after any replacement. A replaced
+                // delimiter puts the placeholder's first letter there, so the toggle is not
+                // affected.
+                if (csvString[i] == '"')//quote
+                {
+                    accessDelimiter = !accessDelimiter; // we changed quote state
+                }
+            }
+
+            char[] trimChars = { delimiter };
+            string[] values = csvString.Split(trimChars);
+
+            for (int i = 0; i < values.Length; i++)
+            {
+                if (values[i].Contains("ElmeNex_DELIMITER"))
+                {
+                    values[i] = values[i].Replace("ElmeNex_DELIMITER", delimiter+"");
+                }
+
+                if (values[i].Contains("ElmeNex"))//was in quotes
+                {
+                    values[i] = values[i].Replace("ElmeNex_QUOTER", "\"");
+                }
+            }
+
+            return values;
+        }
+
+        static private bool FillADObjectPropertyNames(string lineToParse, ref ArrayList keysArray, ref char delimiter)
+        {
+            if (lineToParse == null)
+            {
+                m_logger.WriteToLog(LogLevel.WARNING, "Could not extract the property names for Active Directory objects. The line for parsing is null.");
+                return false;
+            }
+
+            bool isDelimiterSpecified = false;
+
+            //In the first cycle we define as delimiter the first not digit or alphabetical character
+            foreach (char ch in lineToParse)
+            {
+                // The first character that is neither a letter nor a digit becomes the delimiter.
+                // A header such as "given_name,sn" would therefore pick '_' as the delimiter.
+                if (!char.IsDigit(ch) && !char.IsLetter(ch))
+                {
+                    delimiter = ch;
+                    isDelimiterSpecified = true;
+                    break;
+                }
+            }
+
+            // With no separator character, the header is a single column. ReadLine never returns
+            // '\n', so the split yields the whole line.
+            if (!isDelimiterSpecified)
+            {
+                //set the default delimiter
+                delimiter = '\n';
+            }
+
+            char[] trimChars = { delimiter };
+            string[] prNamesArray = lineToParse.Split(trimChars); // assing AD objects properties to array
+
+            foreach (string adObjectPropertyName in prNamesArray)
+            {
+                // The membership check uses the name before lower-casing, while the stored key is
+                // lower-cased. Names that differ only by case can therefore both be added.
+                if (!keysArray.Contains(adObjectPropertyName))
+                    keysArray.Add(adObjectPropertyName.ToLower());
+            }
+
+            return keysArray.Count == 0 ? false : true;
+        }
+
+    }
+
+    public enum ADObjectsType
+    {
+        AD_USERS = 0,
+        AD_CONTACTS,
+        AD_GROUPS,
+        AD_COMPUTERS,
+        AD_MAX
+    }
+
+    internal enum GroupType : uint
+    {
+        /// <summary>
+        /// Group-type flag values combine by bitwise OR. SecurityGrp occupies the top bit, which is
+        /// why the enum is backed by uint.
+        /// </summary>
+        UnivGrp = 0x00000008,
+        DomLocalGrp = 0x00000004,
+        GlobalGrp = 0x00000002,
+        SecurityGrp = 0x80000000
+    }
+
+    public interface IEventsHandler
+    {
+        bool onADItemSaved(int index);
+    }
+
+
+}
