@@ -1,5 +1,6 @@
 using System;
 
+using ADLibrary;
 using SystemLibrary;
 
 namespace BulkADExportTool
@@ -10,14 +11,53 @@ namespace BulkADExportTool
     class ADExportToolConsole : ConsoleApp
     {
         /**
+         * Rows exported at most while the product is not registered.
+         */
+        private const int UnregisteredRowsLimit = 10;
+
+        /**
          * Execute console command.
          * <param name="userCmdArgs">User command arguments.</param>
          */
         protected override void ExecuteCommand(Arguments userCmdArgs)
         {
-            // Prints only this fixed message; userCmdArgs is not read.
-            Console.WriteLine("Bulk Export Tool processed the command");
-        }
+            if (userCmdArgs.Command != "export")
+            {
+                Console.WriteLine("Unknown command \"" + userCmdArgs.Command + "\". Type help for the commands.");
+                return;
+            }
+
+            string typeName = userCmdArgs["t"];
+            int typeIndex = Array.IndexOf(ADExportToolForm.ObjectTypeNames, typeName);
+            if (typeIndex < 0)
+            {
+                Console.WriteLine("Give the AD object type after -t: users | computers | groups | contacts.");
+                return;
+            }
+
+            string filePath = userCmdArgs["f"];
+            if (string.IsNullOrEmpty(filePath))
+            {
+                Console.WriteLine("Give the file name after -f.");
+                return;
+            }
+
+            // Unregistered copies export no more rows than the window does.
+            RegistrationManager registrationManager = new RegistrationManager(ADExportToolForm.ProductGuid, new ADExportToolRegCodes());
+            int rowsLimit = registrationManager.GetRegistrationStatus() == REGISTRATION_STATUS.REGISTERED ? -1 : UnregisteredRowsLimit;
+
+            try
+            {
+                int count = new ADManager("", "", "").ExportADObjects((ADObjectsType)typeIndex, filePath, rowsLimit);
+                Console.WriteLine(count + " " + typeName + " exported to " + filePath +
+                    (rowsLimit < 0 ? "" : " (unregistered: " + rowsLimit + " rows at most)"));
+            }
+            catch (Exception ex)
+            {
+                Console.WriteLine("Export error: " + ex.Message);
+            }
+
+        }   /* end ExecuteCommand */
 
         /**
          * Show extended help.

@@ -28,9 +28,14 @@ namespace BulkADExportTool
                 cmdArgs[i-1] = args[i];
             }
 
-            // The parsed arguments are not kept here; any effect comes from the constructor
-            // itself.
-            new Arguments(cmdArgs);
+            // Given arguments are the console's first command, and the console goes on in place
+            // of the window.
+            Arguments arguments = new Arguments(cmdArgs);
+            if (cmdArgs.Length > 0)
+            {
+                new ADExportToolConsole().Run(arguments);
+                return;
+            }
 
             // normal logic
             Application.EnableVisualStyles();
