@@ -30,6 +30,11 @@ namespace SystemLibrary
         private static readonly object s_fileLock = new object();
 
         /// <summary>
+        /// Names of the levels by value: one name for the two spellings of a level.
+        /// </summary>
+        private static readonly string[] s_levelNames = { "DEB", "INF", "NTC", "WRN", "ERR" };
+
+        /// <summary>
         /// Full path of the log file.
         /// </summary>
         private string m_filePath;
@@ -86,7 +91,7 @@ namespace SystemLibrary
         /// <param name="ex">The exception, or null.</param>
         public void WriteToLog(LogLevel level, string text, Exception ex)
         {
-            string record = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " [" + level + "] " + text;
+            string record = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " [" + s_levelNames[(int)level] + "] " + text;
             if (ex != null)
             {
                 record += " " + ex;

@@ -36,7 +36,7 @@ namespace BulkADExportTool
             m_productGuid = ProductGuid;
             m_productRegCodes = new ADExportToolRegCodes();
             m_registrationManager = new RegistrationManager(m_productGuid, m_productRegCodes);
-            m_helpFilePath = Path.Combine(Path.GetDirectoryName(typeof(ADExportToolForm).Assembly.Location), "BulkADExportTool.html");
+            m_helpFilePath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BulkADExportTool.html");
 
             MenuStrip menu = new MenuStrip();
             ToolStripMenuItem fileMenu = new ToolStripMenuItem("&File");
@@ -103,6 +103,7 @@ namespace BulkADExportTool
         void ShowRegistrationState()
         {
             Text = "Bulk AD Export Tool" + (m_limitedFunctionality ? " - unregistered, " + m_rowsFromAD_RegLimit + " rows at most" : "");
+            m_statusLabel.Text = m_limitedFunctionality ? "Unregistered copy: each export writes " + m_rowsFromAD_RegLimit + " rows at most." : "";
         }
 
         /**
