@@ -7,10 +7,11 @@ DIR=${AD_STANDIN_DIR:-/var/tmp/bulkadexport-ad}
 PASS=${AD_ADMIN_PASSWORD:-Passw0rd.Export1}
 BASE="DC=example,DC=test"
 CONF="$DIR/etc/smb.conf"
+PIDFILE="$DIR/samba.pid"
 AUTH=(-H ldap://127.0.0.1 --simple-bind-dn=Administrator@example.test "--password=$PASS" -s "$CONF")
 
 if [ ! -f "$DIR/seeded" ]; then
-    pkill -f "samba -s $CONF" || true
+    if [ -f "$PIDFILE" ]; then kill "$(cat "$PIDFILE")" 2> /dev/null && sleep 2 || true; fi
     rm -rf "$DIR"
     mkdir -p "$DIR"
     samba-tool domain provision --targetdir="$DIR" --realm=EXAMPLE.TEST --domain=EXAMPLE \
@@ -19,8 +20,8 @@ if [ ! -f "$DIR/seeded" ]; then
     sed -i 's/^\[global\]/[global]\n\tldap server require strong auth = no/' "$CONF"
 fi
 
-if ! pgrep -f "samba -s $CONF" > /dev/null; then
-    samba -s "$CONF" -D --option="server services=ldap"
+if ! { [ -f "$PIDFILE" ] && kill -0 "$(cat "$PIDFILE")" 2> /dev/null; }; then
+    samba -s "$CONF" -D --option="server services=ldap" --option="pid directory=$DIR"
 fi
 for i in $(seq 60); do
     ldapsearch -x -H ldap://127.0.0.1 -b "" -s base > /dev/null 2>&1 && break
