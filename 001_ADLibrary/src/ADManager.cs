@@ -81,8 +81,9 @@ namespace ADLibrary
                 root.Password = m_password;
             }
 
+            // Paged results, so a domain past the server's page limit is exported whole.
             using (root)
-            using (DirectorySearcher searcher = new DirectorySearcher(root, s_filters[(int)objectsType], columns))
+            using (DirectorySearcher searcher = new DirectorySearcher(root, s_filters[(int)objectsType], columns) { PageSize = 1000 })
             using (SearchResultCollection results = searcher.FindAll())
             {
                 foreach (SearchResult result in results)
