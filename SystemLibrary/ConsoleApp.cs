@@ -18,14 +18,21 @@ namespace SystemLibrary
                 return;
             }
 
-            string line;
-            do
+            while (true)
             {
                 Console.Write(GetConsolePrompt());
-                line = Console.ReadLine();
+                string line = Console.ReadLine();
+                if (line == null)
+                {
+                    return;
+                }
+
+                string[] words = line.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
+                if (words.Length > 0 && !RunCommand(new Arguments(words)))
+                {
+                    return;
+                }
             }
-            while (line != null && (line.Trim().Length == 0 ||
-                RunCommand(new Arguments(line.Split(new char[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries)))));
         }
 
         /// <summary>
