@@ -30,11 +30,12 @@ namespace ADLibrary
             int CurrentPropertyIndex = 0;
             string LineToParse = "";
             ImportData ParseResult = null;
+            StreamReader streamReader = null;
 
             try
             {
                 Encoding windows1251Encoing = Encoding.GetEncoding("windows-1251");
-                StreamReader streamReader = new StreamReader(filePath, windows1251Encoing);
+                streamReader = new StreamReader(filePath, windows1251Encoing);
 
                 if (streamReader == null)
                     throw new Exception("Could not open the file \"" + filePath + "\" for parsing.");
@@ -107,16 +108,19 @@ namespace ADLibrary
                 // a partial result.
                 throw e;
             }
+            finally
+            {
+                if (streamReader != null)
+                    streamReader.Close();
+            }
 
             return ParseResult;
         }
 
         static private string[] SplitCSVString(string csvString, char delimiter)
         {
-            // Doubled quotes ("") are swapped for a placeholder first, so the quote-toggle scan
-            // below sees only field-enclosing quotes. The placeholder is turned back into a single
-            // quote after splitting.
-            csvString = csvString.Replace(@"""""", "ElmeNex_QUOTER");
+            // Every quote toggles the state, so a doubled quote ("") inside a quoted field leaves it
+            // quoted. The enclosing quotes are taken off and doubled quotes undone after splitting.
             bool accessDelimiter = false;
             //replace quoted delimiters with a placeholder
             for (int i = 0; i < csvString.Length; i++)
@@ -127,9 +131,9 @@ namespace ADLibrary
                     {
                         // The delimiter inside quotes is replaced in place so Split keeps the
                         // quoted field whole. Example: a;"b;c";d gives three values, with "b;c"
-                        // still carrying its quote characters.
+                        // carrying its quote characters until the loop below takes them off.
                         csvString = csvString.Remove(i, 1);
-                        csvString = csvString.Insert(i, "ElmeNex_DELIMITER");
+                        csvString = csvString.Insert(i, "ElmeNexDELIMITER");
                     }
                 }
 
@@ -147,14 +151,14 @@ namespace ADLibrary
 
             for (int i = 0; i < values.Length; i++)
             {
-                if (values[i].Contains("ElmeNex_DELIMITER"))
+                if (values[i].Contains("ElmeNexDELIMITER"))
                 {
-                    values[i] = values[i].Replace("ElmeNex_DELIMITER", delimiter+"");
+                    values[i] = values[i].Replace("ElmeNexDELIMITER", delimiter+"");
                 }
 
-                if (values[i].Contains("ElmeNex"))//was in quotes
+                if (values[i].Length > 1 && values[i].StartsWith("\"") && values[i].EndsWith("\""))//was in quotes
                 {
-                    values[i] = values[i].Replace("ElmeNex_QUOTER", "\"");
+                    values[i] = values[i].Substring(1, values[i].Length - 2).Replace("\"\"", "\"");
                 }
             }
 
@@ -197,10 +201,8 @@ namespace ADLibrary
 
             foreach (string adObjectPropertyName in prNamesArray)
             {
-                // The membership check uses the name before lower-casing, while the stored key is
-                // lower-cased. Names that differ only by case can therefore both be added.
-                if (!keysArray.Contains(adObjectPropertyName))
-                    keysArray.Add(adObjectPropertyName.ToLower());
+                // Every name is kept, duplicates too, so each key stays at its column's position.
+                keysArray.Add(adObjectPropertyName.ToLower());
             }
 
             return keysArray.Count == 0 ? false : true;

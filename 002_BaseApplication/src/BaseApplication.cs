@@ -259,6 +259,7 @@ namespace BaseApplication
             FeedbackForm feedbackForm = new FeedbackForm();
             // Runs modally, so this call blocks until the user closes the feedback form.
             feedbackForm.ShowDialog();
+            feedbackForm.Dispose();
         }
 
         /// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Threading.Tasks;
 using ADLibrary;
 using Xunit;
 
@@ -10,7 +11,15 @@ public class ImportCSVTests
     {
         string file = Path.GetTempFileName();
         File.WriteAllText(file, text);
-        return ADImportManager.ParseADObjects(file);
+        try
+        {
+            return ADImportManager.ParseADObjects(file);
+        }
+        finally
+        {
+            // Fails while the parser still holds the file open.
+            using (new FileStream(file, FileMode.Open, FileAccess.ReadWrite, FileShare.None)) { }
+        }
     }
 
     static Hashtable Row(ADImportManager.ImportData data, int index)
@@ -27,11 +36,21 @@ public class ImportCSVTests
     }
 
     [Fact]
-    public void KeepsTheDelimiterAndDoubledQuotesOfAQuotedField()
+    public void UnquotesQuotedFieldsKeepingTheirDelimiterAndQuotes()
     {
-        ADImportManager.ImportData data = Parse("cn;description;sn\nx;\"a;b \"\"q\"\"\";z\n");
-        Assert.Equal("\"a;b \"q\"\"", Row(data, 0)["description"]);
-        Assert.Equal("z", Row(data, 0)["sn"]);
+        ADImportManager.ImportData data = Parse("cn;description;sn;mail\n\"\"\"x\"\"\";\"a;b \"\"q\"\"\";\"\";z\n");
+        Assert.Equal("\"x\"", Row(data, 0)["cn"]);
+        Assert.Equal("a;b \"q\"", Row(data, 0)["description"]);
+        Assert.Equal("", Row(data, 0)["sn"]);
+        Assert.Equal("z", Row(data, 0)["mail"]);
+    }
+
+    [Fact]
+    public async Task SplitsAQuotedFieldHoldingAnUnderscoreDelimiter()
+    {
+        Task<ADImportManager.ImportData> parse = Task.Run(() => Parse("cn_description\nx_\"a_b\"\n"));
+        Assert.Same(parse, await Task.WhenAny(parse, Task.Delay(10000)));
+        Assert.Equal("a_b", Row(await parse, 0)["description"]);
     }
 
     [Fact]
@@ -45,6 +64,6 @@ public class ImportCSVTests
     [Fact]
     public void RefusesAHeaderWithoutANamingColumn()
     {
-        Assert.ThrowsAny<Exception>(() => Parse("mail;sn\na@x;b\n"));
+        Assert.Throws<Exception>(() => Parse("mail;sn\na@x;b\n"));
     }
 }
