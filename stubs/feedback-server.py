@@ -1,6 +1,6 @@
 #!/usr/bin/env python3
 """Stand-in for the maker's feedback server (that one can't be had): listens on 127.0.0.1 at
-the port of the FeedbackUrl setting in 003_BulkADExportTool/App.config and appends each message
+the port of the FeedbackUrl setting in BulkADExportTool/App.config and appends each message
 posted to it to a file: the first argument, or stubs/feedback-messages.txt."""
 import http.server
 import os
@@ -9,7 +9,7 @@ import urllib.parse
 import xml.etree.ElementTree
 
 here = os.path.dirname(os.path.abspath(__file__))
-config = xml.etree.ElementTree.parse(os.path.join(here, "..", "003_BulkADExportTool", "App.config"))
+config = xml.etree.ElementTree.parse(os.path.join(here, "..", "BulkADExportTool", "App.config"))
 port = urllib.parse.urlparse(config.find("appSettings/add[@key='FeedbackUrl']").get("value")).port
 store = sys.argv[1] if len(sys.argv) > 1 else os.path.join(here, "feedback-messages.txt")
 
