@@ -34,8 +34,8 @@ namespace ADLibrary
 
             try
             {
-                Encoding windows1251Encoing = Encoding.GetEncoding("windows-1251");
-                streamReader = new StreamReader(filePath, windows1251Encoing);
+                Encoding windows1251Encoding = Encoding.GetEncoding("windows-1251");
+                streamReader = new StreamReader(filePath, windows1251Encoding);
 
                 if (streamReader == null)
                     throw new Exception("Could not open the file \"" + filePath + "\" for parsing.");
@@ -58,10 +58,10 @@ namespace ADLibrary
                 }
 
                 //In the following while cycle we assume that all the object are on followed lines
-                Hashtable hl = null;
+                Hashtable adObject = null;
                 string[] propertyValues = null;
                 // The delimiter detected from the header is reused for every data row.
-                char[] trimChars = { delim };
+                char[] delimiters = { delim };
 
                 while ((LineToParse = streamReader.ReadLine()) != null)
                 {
@@ -72,14 +72,14 @@ namespace ADLibrary
                     }
                     else
                     {
-                        propertyValues = LineToParse.Split(trimChars);
+                        propertyValues = LineToParse.Split(delimiters);
                     }
                     if (propertyValues == null)
                     {
                         m_logger.WriteToLog(LogLevel.WARNING, "Import error. Some errors occur while splitting the line \"" + LineToParse + "\"");
                         continue;
                     }
-                    hl = new Hashtable();
+                    adObject = new Hashtable();
 
                     // Keys map to values by column position. With duplicate keys, the later column
                     // overwrites the earlier one in the Hashtable.
@@ -89,15 +89,15 @@ namespace ADLibrary
                         // header key. Extra trailing values beyond the header count are dropped.
                         if (CurrentPropertyIndex < propertyValues.Length)
                         {
-                            hl[ParseResult.m_keysArray[CurrentPropertyIndex]] = propertyValues[CurrentPropertyIndex];
+                            adObject[ParseResult.m_keysArray[CurrentPropertyIndex]] = propertyValues[CurrentPropertyIndex];
                         }
                         else
                         {
-                            hl[ParseResult.m_keysArray[CurrentPropertyIndex]] = "";
+                            adObject[ParseResult.m_keysArray[CurrentPropertyIndex]] = "";
                         }
                     }
                     //add values to the array 
-                    ParseResult.m_ADObjects.Add(hl);
+                    ParseResult.m_ADObjects.Add(adObject);
                 }
             }
 
@@ -121,13 +121,13 @@ namespace ADLibrary
         {
             // Every quote toggles the state, so a doubled quote ("") inside a quoted field leaves it
             // quoted. The enclosing quotes are taken off and doubled quotes undone after splitting.
-            bool accessDelimiter = false;
+            bool insideQuotes = false;
             //replace quoted delimiters with a placeholder
             for (int i = 0; i < csvString.Length; i++)
             {
                 if (csvString[i] == delimiter)
                 {
-                    if (accessDelimiter)
+                    if (insideQuotes)
                     {
                         // The delimiter inside quotes is replaced in place so Split keeps the
                         // quoted field whole. Example: a;"b;c";d gives three values, with "b;c"
@@ -142,12 +142,12 @@ namespace ADLibrary
                 // affected.
                 if (csvString[i] == '"')//quote
                 {
-                    accessDelimiter = !accessDelimiter; // we changed quote state
+                    insideQuotes = !insideQuotes; // we changed quote state
                 }
             }
 
-            char[] trimChars = { delimiter };
-            string[] values = csvString.Split(trimChars);
+            char[] delimiters = { delimiter };
+            string[] values = csvString.Split(delimiters);
 
             for (int i = 0; i < values.Length; i++)
             {
@@ -196,8 +196,8 @@ namespace ADLibrary
                 delimiter = '\n';
             }
 
-            char[] trimChars = { delimiter };
-            string[] prNamesArray = lineToParse.Split(trimChars); // assing AD objects properties to array
+            char[] delimiters = { delimiter };
+            string[] prNamesArray = lineToParse.Split(delimiters); // assign AD objects properties to array
 
             foreach (string adObjectPropertyName in prNamesArray)
             {
