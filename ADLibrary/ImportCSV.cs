@@ -76,7 +76,7 @@ namespace ADLibrary
                     }
                     if (propertyValues == null)
                     {
-                        m_logger.WriteToLog(LogLevel.WARNING, "Import error. Some errors occur while splitting the line \"" + LineToParse + "\"");
+                        m_logger.WriteToLog(LogLevel.WRN, "Import error. Some errors occur while splitting the line \"" + LineToParse + "\"");
                         continue;
                     }
                     adObject = new Hashtable();
@@ -103,7 +103,7 @@ namespace ADLibrary
 
             catch (Exception e)
             {
-                m_logger.WriteToLog(LogLevel.ERROR, "Some error occurs during parsing AD objects!!! ", e);
+                m_logger.WriteToLog(LogLevel.ERR, "Some error occurs during parsing AD objects!!! ", e);
                 // The error is logged and then rethrown. Callers receive the exception rather than
                 // a partial result.
                 throw e;
@@ -169,7 +169,7 @@ namespace ADLibrary
         {
             if (lineToParse == null)
             {
-                m_logger.WriteToLog(LogLevel.WARNING, "Could not extract the property names for Active Directory objects. The line for parsing is null.");
+                m_logger.WriteToLog(LogLevel.WRN, "Could not extract the property names for Active Directory objects. The line for parsing is null.");
                 return false;
             }
 

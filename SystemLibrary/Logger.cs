@@ -5,7 +5,7 @@ namespace SystemLibrary
     using System.Reflection;
 
     /// <summary>
-    /// Level of a log record. The long names are the same levels as the short ones.
+    /// Level of a log record.
     /// </summary>
     public enum LogLevel
     {
@@ -13,9 +13,7 @@ namespace SystemLibrary
         INF,
         NTC,
         WRN,
-        ERR,
-        WARNING = WRN,
-        ERROR = ERR
+        ERR
     }
 
     /// <summary>
@@ -28,11 +26,6 @@ namespace SystemLibrary
         /// Guards the log files: several loggers, even with one prefix, append one record at a time.
         /// </summary>
         private static readonly object s_fileLock = new object();
-
-        /// <summary>
-        /// Names of the levels by value: one name for the two spellings of a level.
-        /// </summary>
-        private static readonly string[] s_levelNames = { "DEB", "INF", "NTC", "WRN", "ERR" };
 
         /// <summary>
         /// Full path of the log file.
@@ -91,7 +84,7 @@ namespace SystemLibrary
         /// <param name="ex">The exception, or null.</param>
         public void WriteToLog(LogLevel level, string text, Exception ex)
         {
-            string record = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " [" + s_levelNames[(int)level] + "] " + text;
+            string record = DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss.fff") + " [" + level + "] " + text;
             if (ex != null)
             {
                 record += " " + ex;

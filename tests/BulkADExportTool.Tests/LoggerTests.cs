@@ -10,7 +10,7 @@ public class LoggerTests
     {
         Logger logger = new Logger("LoggerTests");
         string marker = Guid.NewGuid().ToString();
-        logger.WriteToLog(LogLevel.ERROR, "failed " + marker, new InvalidOperationException("boom"));
+        logger.WriteToLog(LogLevel.ERR, "failed " + marker, new InvalidOperationException("boom"));
         logger.Close();
 
         string log = File.ReadAllText(logger.FilePath);
