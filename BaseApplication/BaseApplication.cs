@@ -109,7 +109,7 @@ namespace BaseApplication
             // method log through it. The parameterless constructor leaves it null, which is why
             // the other methods check it.
             m_logger = new Logger(loggerPrefix);
-            m_logger.DumpAssemplyInformation();
+            m_logger.DumpAssemblyInformation();
             // Checks the instance and its system info for null before use, so startup continues
             // when no system info is available.
             if (InformationCenter.Instance != null)

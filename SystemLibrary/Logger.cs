@@ -59,7 +59,7 @@ namespace SystemLibrary
         /// <summary>
         /// Writes the name, version and location of the program's assembly to the log.
         /// </summary>
-        public void DumpAssemplyInformation()
+        public void DumpAssemblyInformation()
         {
             Assembly assembly = Assembly.GetEntryAssembly() ?? Assembly.GetCallingAssembly();
             AssemblyName name = assembly.GetName();
