@@ -67,7 +67,7 @@ namespace BaseApplication
         protected bool m_limitedFunctionality = true;
 
         /// <summary>
-        /// Limits the rows resived by the ADReporter component.
+        /// Limits the rows received by the ADReporter component.
         /// </summary>
         protected int m_rowsFromAD_RegLimit = 10;
         #endregion

@@ -16,7 +16,7 @@ namespace BulkADExportTool
         [STAThread]
         static void Main()
         {
-            // process command line aegument
+            // process command line arguments
             string [] args = Environment.GetCommandLineArgs();
 
             // GetCommandLineArgs puts the program path at index 0, so the copy is one shorter and
